@@ -1,12 +1,16 @@
 // Plays the engine's part for the scene: builds it in code, then drives frames with mouse and key input.
 using System;
+using System.IO;
 using UnityEngine;
 
-GameController gc = Scene.Build ();
+string folder = Directory.CreateTempSubdirectory ("laser").FullName + "/";
+GameController gc = Scene.Build (folder);
 Step ("drag 60 px right", () => Scene.Drag (60, 0));
 Step ("P", () => Scene.Press (KeyCode.P));
 Step ("M", () => Scene.Press (KeyCode.M));
 Step ("drag 30 px left", () => Scene.Drag (-30, 0));
+Step ("C", () => Scene.Press (KeyCode.C));
+Console.WriteLine (File.ReadAllText (folder + "scene.json"));
 
 void Step (string what, Action act) {
 	Console.WriteLine ("-- " + what);
@@ -23,12 +27,13 @@ void Step (string what, Action act) {
 public static class Scene {
 	public static GameObject wall;
 
-	public static GameController Build () {
+	public static GameController Build (string folder) {
 		GameObject root = new GameObject ("GameController");
 		root.SetActive (false);
 		GameController gc = root.AddComponent<GameController> ();
 		OutPointManager om = root.AddComponent<OutPointManager> ();
 		om.jsonName = "scene";
+		om.jsonPath = folder;
 
 		gc.Bullet = new GameObject ("Bullet").transform;
 		gc.Player = new GameObject ("Players").transform;

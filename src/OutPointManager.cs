@@ -8,9 +8,11 @@ public class OutPointManager : MonoBehaviour {
 	static OutPointManager instance;
 	[Tooltip ("导出文件名字")]
 	public string jsonName;
+	[Tooltip ("导出文件夹")]
+	public string jsonPath = "E:/Work/ShootOut3D/Shootout/ShootLaya/bin/res/LevelCfg/";
 
 	/// <summary>
-	/// Never cleared, so a second export in one session appends a second object after the first.
+	/// Emptied at the start of each export, so each file holds one object.
 	/// </summary>
 	public StringBuilder SB = new StringBuilder ();
 
@@ -25,11 +27,12 @@ public class OutPointManager : MonoBehaviour {
 	}
 
 	public void StartWriteFile () {
+		SB.Clear ();
 		WriteSceneCom ();
 		// Closes the object opened in WriteSceneCom.
 		SB.Append ("}");
 
-		string path = "E:/Work/ShootOut3D/Shootout/ShootLaya/bin/res/LevelCfg/" + jsonName + ".json";
+		string path = jsonPath + jsonName + ".json";
 		WriterFile (path , SB.ToString () );
 	}
 

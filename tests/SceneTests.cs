@@ -1,4 +1,6 @@
+using System.IO;
 using System.Reflection;
+using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
@@ -6,7 +8,8 @@ using Xunit;
 /// The scene's jobs, on the example's scene: one serves every test, and each test aims everyone itself.
 /// </summary>
 public class SceneTests {
-	static readonly GameController gc = Scene.Build ();
+	static readonly string dir = Directory.CreateTempSubdirectory ().FullName + "/";
+	static readonly GameController gc = Scene.Build (dir);
 	static GameObject P => gc.player[0];
 	static GameObject M => gc.moster[0];
 
@@ -105,6 +108,27 @@ public class SceneTests {
 		Scene.Drag (20, 0);
 		Near (Quaternion.AngleAxis (-2, Vector3.up) * before, m.forward);
 		Near (m.forward, p.forward);
+	}
+
+	// Exports the scene with C and reads the one object that the file must hold.
+	static JsonElement Export () {
+		Scene.Press (KeyCode.C);
+		return JsonDocument.Parse (File.ReadAllText (dir + "scene.json")).RootElement.GetProperty ("sceneCom");
+	}
+
+	[Fact]
+	public void ExportMirrorsXAndHoldsOneScene () {
+		Aim (0, 30);
+		JsonElement m = Export ()[1];
+		Quaternion q = M.transform.rotation;
+		Assert.Equal ("moster1", m.GetProperty ("name").GetString ());
+		Assert.Equal ("[-2,0,0]", m.GetProperty ("pos").GetRawText ());
+		Assert.Equal ("[1,2,1]", m.GetProperty ("scale").GetRawText ());
+		Assert.Equal (new[] { -q.x, q.y, q.z, -q.w }, m.GetProperty ("rotation").Deserialize<float[]> ());
+
+		Aim (0, 60);
+		float[] r = Export ()[0].GetProperty ("rotation").Deserialize<float[]> ();
+		Assert.Equal (-P.transform.rotation.w, r[3]);
 	}
 
 	[Fact]
