@@ -1,4 +1,5 @@
 using Util;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -94,34 +95,34 @@ public class OutPointManager : MonoBehaviour {
 	static void outVector3 (StringBuilder SB , Vector3 p) {
 		SB.Append ("[");
 		// X is negated, mirroring the handedness for the target engine; scale is left unmirrored.
-		SB.Append (-p.x);
+		SB.Append ((-p.x).ToString (CultureInfo.InvariantCulture));
 		SB.Append (",");
-		SB.Append (p.y);
+		SB.Append (p.y.ToString (CultureInfo.InvariantCulture));
 		SB.Append (",");
-		SB.Append (p.z);
+		SB.Append (p.z.ToString (CultureInfo.InvariantCulture));
 		SB.Append ("]");
   }
 
 	static void outVector3ForScale (StringBuilder SB , Vector3 p) {
 		SB.Append ("[");
-		SB.Append (p.x);
+		SB.Append (p.x.ToString (CultureInfo.InvariantCulture));
 		SB.Append (",");
-		SB.Append (p.y);
+		SB.Append (p.y.ToString (CultureInfo.InvariantCulture));
 		SB.Append (",");
-		SB.Append (p.z);
+		SB.Append (p.z.ToString (CultureInfo.InvariantCulture));
 		SB.Append ("]");
   }
 
 	static void outQuaterion (StringBuilder SB , Quaternion q) {
 		SB.Append ("[");
 		// Mirroring X needs the rotation's X and W negated together to match the flipped position.
-		SB.Append (-q.x);
+		SB.Append ((-q.x).ToString (CultureInfo.InvariantCulture));
 		SB.Append (",");
-		SB.Append (q.y);
+		SB.Append (q.y.ToString (CultureInfo.InvariantCulture));
 		SB.Append (",");
-		SB.Append (q.z);
+		SB.Append (q.z.ToString (CultureInfo.InvariantCulture));
 		SB.Append (",");
-		SB.Append (-q.w);
+		SB.Append ((-q.w).ToString (CultureInfo.InvariantCulture));
 		SB.Append ("]");
   }
 }
