@@ -56,7 +56,7 @@ public class OutPointManager : MonoBehaviour {
 			SB.Append (",");
 
 			SB.Append ("\"rotation\":");
-			outQuaterion (SB , go.transform.rotation);
+			outQuaternion (SB , go.transform.rotation);
 			
 			// The comma is added only between elements, so the last one stays valid JSON.
 			if (i + 1 == objs.Length) {
@@ -113,7 +113,7 @@ public class OutPointManager : MonoBehaviour {
 		SB.Append ("]");
   }
 
-	static void outQuaterion (StringBuilder SB , Quaternion q) {
+	static void outQuaternion (StringBuilder SB , Quaternion q) {
 		SB.Append ("[");
 		// Mirroring X needs the rotation's X and W negated together to match the flipped position.
 		SB.Append ((-q.x).ToString (CultureInfo.InvariantCulture));
