@@ -142,7 +142,6 @@ public class GameController : MonoBehaviour {
 	/// <param name="dir">Dir.</param>
 	public float GetAng (Vector3 dir) {
 		float x = Mathf.Abs (dir.x);
-		float z = Mathf.Abs (dir.z);
 		float magnitude = Mathf.Sqrt (Mathf.Pow (dir.x, 2) + Mathf.Pow (dir.z, 2));
 
 		return Mathf.Rad2Deg * Mathf.Acos (x / magnitude);

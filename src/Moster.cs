@@ -31,10 +31,8 @@ public class Moster : MonoBehaviour {
 	}
 
 	void CreateRay () {
-		Vector3 vs = transform.forward;
-
 		_ray.origin = _bulletPos.transform.position;
-		_ray.direction = vs;
+		_ray.direction = transform.forward;
 
 		// One beam object is created lazily and reused on every rotation.
 		if (!go) {

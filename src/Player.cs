@@ -30,10 +30,8 @@ public class Player : MonoBehaviour {
 	}
 
 	void CreateRay () {
-		Vector3 vs = transform.forward;
-
 		_ray.origin = _bulletPos.transform.position;
-		_ray.direction = vs;
+		_ray.direction = transform.forward;
 
 		// One beam object is created lazily and reused on every rotation.
 		if (!go) {
