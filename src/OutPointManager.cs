@@ -46,7 +46,7 @@ public class OutPointManager : MonoBehaviour {
 		for (int i = 0; i < objs.Length; i++) {
 			GameObject go = objs[i];
 
-			SB.Append ("{"+"\"name\":\"" + go.name + "\",");
+			SB.Append ("{\"name\":\"" + go.name + "\",");
 			SB.Append ("\"pos\":");
 			outVector3 (SB , go.transform.position);
 			SB.Append (",");
@@ -63,7 +63,7 @@ public class OutPointManager : MonoBehaviour {
 				SB.Append ("}");
 			}
 			else {
-				SB.Append ("}"+",");
+				SB.Append ("},");
 			}
 		}
 		SB.Append ("]");
