@@ -52,9 +52,9 @@ public class GameController : MonoBehaviour {
 		}
 
 		for (int i = 0; i < moster.Length; i++) {
-			Moster p = moster[i].GetComponent<Moster> ();
-			if (p) {
-				mosterS.Add (p);
+			Moster m = moster[i].GetComponent<Moster> ();
+			if (m) {
+				mosterS.Add (m);
 			}
 		}
 	}
